@@ -501,6 +501,7 @@ namespace SEListMaker {
                 HTML作成.Add(new HTML作成() {
                     ジャンル名 = x.Element("ジャンル名").Value,
                     英名 = x.Element("英名").Value,
+                    順序 = x.Element("順序").Value,
                     ページ = x.Element("ページ").Value,
                     列数 = x.Element("列数").Value,
                     キャラ名 = Convert.ToBoolean(x.Element("キャラ名").Value),
@@ -637,8 +638,8 @@ namespace SEListMaker {
             IEnumerable<string> filelist = Directory.EnumerateFiles(path,設定);
             string ジャンプ = "";
             foreach(string @file in filelist) {
-                string name = 項目抜き出し(@file,"");
-                string 単語 = 項目抜き出し(@file,"");
+                string name = 項目抜き出し(@file,"キャラ名");
+                string 単語 = 項目抜き出し(@file,"コメント");
                 string 頭文字 = "";
                 if(ジャンル.キャラ名) {
                     頭文字 = 頭文字処理(name);
@@ -647,8 +648,8 @@ namespace SEListMaker {
                     頭文字 = 頭文字処理(単語);
                 }
                 単語リスト.Add(new 単語リスト {
-                    キャラ名 = 項目抜き出し(@file,""),
-                    コメント = 項目抜き出し(@file,""),
+                    キャラ名 = 項目抜き出し(@file,"キャラ名"),
+                    コメント = 項目抜き出し(@file,"コメント"),
                     頭文字 = 頭文字
                 });
             }
