@@ -69,7 +69,7 @@ namespace SEListMaker {
         }
         private void 単純_全処理(object sender,RoutedEventArgs e) {
             string 格納パス = SE格納パス();
-            int i = 未処理移動(格納パス);
+            int i = Directory.Exists(格納パス + "/※未処理") ? 未処理移動(格納パス) : 0;
             if(i > 0) {
                 MessageBox.Show(i + @"個のファイルが移動先に既に存在しているため、" + "\r\n移動することが出来ませんでした。");
             }
@@ -1105,7 +1105,7 @@ namespace SEListMaker {
         private void 重複チェック開始(object sender,RoutedEventArgs e) {
             string 格納パス = SE格納パス();
             if(File.Exists("Config/Config.xml")) {
-                if(Directory.EnumerateFiles(格納パス + @"/※チェック用","*.wav").Any()) {
+                if(Directory.Exists(格納パス + @"/※チェック用") && Directory.EnumerateFiles(格納パス + @"/※チェック用","*.wav").Any()) {
                     if(!(Directory.Exists(格納パス + @"/※チェック用/チェック完")
                         && Directory.EnumerateFiles(格納パス + @"/※チェック用/チェック完","*.wav").Any())) {
                         string 移動先 = 格納パス + @"/※チェック用/チェック完/";
