@@ -543,7 +543,8 @@ namespace SEListMaker
                 new XElement("HTML作成")
             );
             List<HTML作成> HTML作成 = (List<HTML作成>)HTML作成_dg.ItemsSource;
-            HTML作成 = HTML作成.OrderBy(x => x.ページ).ThenBy(x => x.順序).ToList();
+            HTML作成 = HTML作成.OrderBy(x => int.TryParse(x.ページ, out int ページ番号) ? ページ番号 : int.MaxValue).ThenBy(x => x.ページ)
+                .ThenBy(x => int.TryParse(x.順序, out int 順序番号) ? 順序番号 : int.MaxValue).ToList();
 
             foreach (HTML作成 maperxmldata in HTML作成)
             {
