@@ -138,22 +138,22 @@ namespace SEListMaker {
                 string 各ページ = HTMLコード生成("各ページ");
                 string 各ジャンル = HTMLコード生成("各ジャンル");
                 List<ページ一覧> ページ一覧 = new List<ページ一覧>();
-                foreach(var ページa in ページ設定) {
+                foreach(var ページ in ページ設定) {
                     //TOPページ
-                    if(ページa.テキストA == "TOP") {
+                    if(ページ.テキストA == "TOP") {
                         ページ一覧.Add(new ページ一覧 {
-                            ページ名 = ページa.ページ名,
-                            英名 = ページa.英名,
+                            ページ名 = ページ.ページ名,
+                            英名 = ページ.英名,
                             HTML = Topページ
                         });
                         continue;
                     }
                     //その他のページ
-                    string HTML = HTMLページ別生成(格納パス,HTML作成,ページa,各ページ,各ジャンル);
+                    string HTML = HTMLページ別生成(格納パス,HTML作成,ページ,各ページ,各ジャンル);
                     if(HTML != "") {
                         ページ一覧.Add(new ページ一覧 {
-                            ページ名 = ページa.ページ名,
-                            英名 = ページa.英名,
+                            ページ名 = ページ.ページ名,
+                            英名 = ページ.英名,
                             HTML = HTML
                         });
                     }
@@ -219,9 +219,9 @@ namespace SEListMaker {
             }
             else {
                 foreach(string 個別ファイル in Directory.EnumerateFiles(格納パス + @"\","【*】*『*』.wav")) {
-                    string file = ジャンル名(Path.GetFileName(個別ファイル));
-                    if(ジャンル != file) {
-                        ジャンル = file;
+                    string ファイルジャンル = ジャンル名(Path.GetFileName(個別ファイル));
+                    if(ジャンル != ファイルジャンル) {
+                        ジャンル = ファイルジャンル;
                         ジャンル一覧.Add(ジャンル);
                     }
                 }
@@ -230,8 +230,8 @@ namespace SEListMaker {
         }
 
         public static string ジャンル名(string ファイル名) {
-            int start1 = ファイル名.IndexOf("】");
-            return ファイル名.Substring(1,start1 - 1);
+            int end = ファイル名.IndexOf("】");
+            return ファイル名.Substring(1,end - 1);
         }
         /// <summary>
         /// タグ置換用関数
@@ -283,8 +283,8 @@ namespace SEListMaker {
                 単純置換本処理(格納パス,@file);
             }
             using(StreamWriter writer = new StreamWriter(Path.Combine(string.Format(@"{0}\ReplaceTag.dic",設定項目["棒読み位置"])),true,Encoding.GetEncoding("UTF-8"))) {
-                foreach(var orderd in SElist) {
-                    writer.WriteLine(orderd.優先 + "\t" + orderd.種類 + "\t" + orderd.探索 + "\t" + orderd.置換);
+                foreach(var 項目 in SElist) {
+                    writer.WriteLine(項目.優先 + "\t" + 項目.種類 + "\t" + 項目.探索 + "\t" + 項目.置換);
                 }
             }
         }
@@ -309,8 +309,8 @@ namespace SEListMaker {
                 }
             }
             using(StreamWriter writer = new StreamWriter(Path.Combine(string.Format(@"{0}\ReplaceTag.dic",設定項目["棒読み位置"])),false,Encoding.GetEncoding("UTF-8"))) {
-                foreach(var orderd in SElist) {
-                    writer.WriteLine(orderd.優先 + "\t" + orderd.種類 + "\t" + orderd.探索 + "\t" + orderd.置換);
+                foreach(var 項目 in SElist) {
+                    writer.WriteLine(項目.優先 + "\t" + 項目.種類 + "\t" + 項目.探索 + "\t" + 項目.置換);
                 }
             }
         }
@@ -388,8 +388,8 @@ namespace SEListMaker {
                 });
             }
             using(StreamWriter writer = new StreamWriter(Path.Combine(string.Format(@"{0}\ReplaceTagRegex.dic",設定項目["棒読み位置"])),true,Encoding.GetEncoding("UTF-8"))) {
-                foreach(var orderd in タグ正規置換) {
-                    writer.WriteLine(orderd.優先 + "\t" + orderd.探索 + "\t" + orderd.正規表現 + "\t" + orderd.置換);
+                foreach(var 項目 in タグ正規置換) {
+                    writer.WriteLine(項目.優先 + "\t" + 項目.探索 + "\t" + 項目.正規表現 + "\t" + 項目.置換);
                 }
             }
         }
@@ -450,8 +450,8 @@ namespace SEListMaker {
                 });
             }
             using(StreamWriter writer = new StreamWriter(Path.Combine(string.Format(@"{0}\ReplaceTagRegex.dic",設定項目["棒読み位置"])),true,Encoding.GetEncoding("UTF-8"))) {
-                foreach(var orderd in タグ正規置換) {
-                    writer.WriteLine(orderd.優先 + "\t" + orderd.探索 + "\t" + orderd.正規表現 + "\t" + orderd.置換);
+                foreach(var 項目 in タグ正規置換) {
+                    writer.WriteLine(項目.優先 + "\t" + 項目.探索 + "\t" + 項目.正規表現 + "\t" + 項目.置換);
                 }
             }
         }
@@ -623,7 +623,7 @@ namespace SEListMaker {
 
         private List<string> HTMLジャンル別生成(HTML作成 ジャンル,string 格納パス,string HTMLジャンル) {
             List<単語リスト> 単語リスト = new List<単語リスト>();
-            List<string> test = new List<string>();
+            List<string> 生成結果 = new List<string>();
             string path;
             string 設定;
             string ジャンル生成;
@@ -682,9 +682,9 @@ namespace SEListMaker {
             else {
                 ジャンル生成 = "";
             }
-            test.Add(ジャンル生成);
-            test.Add(ジャンプ);
-            return test;
+            生成結果.Add(ジャンル生成);
+            生成結果.Add(ジャンプ);
+            return 生成結果;
         }
         private string HTML生成(List<単語リスト> 項目リスト,string 英名,int 列数,bool キャラ名) {
             string HTML;
@@ -797,17 +797,17 @@ namespace SEListMaker {
         }
         private string 項目抜き出し(string @file,string 抜き出し) {
             string ファイル名 = Path.GetFileName(@file);
-            int value1 = 0;
-            int value2 = 0;
+            int start = 0;
+            int length = 0;
             if(抜き出し == "キャラ名") {
-                value1 = ファイル名.IndexOf("】") + 1;
-                value2 = ファイル名.IndexOf("『") - value1;
+                start = ファイル名.IndexOf("】") + 1;
+                length = ファイル名.IndexOf("『") - start;
             }
             else if(抜き出し == "コメント") {
-                value1 = ファイル名.IndexOf("『") + 1;
-                value2 = ファイル名.IndexOf("』") - value1;
+                start = ファイル名.IndexOf("『") + 1;
+                length = ファイル名.IndexOf("』") - start;
             }
-            ファイル名 = ファイル名.Substring(value1,value2);
+            ファイル名 = ファイル名.Substring(start,length);
             return ファイル名;
         }
         private List<単語リスト> NGワード置き換え(List<単語リスト> 項目リスト) {
@@ -825,12 +825,12 @@ namespace SEListMaker {
                         }
                     }
                 }
-                foreach(単語リスト oジャンル in 項目リスト) {
+                foreach(単語リスト o単語 in 項目リスト) {
                     単語リスト.Add(new 単語リスト {
-                        キャラ名 = oジャンル.キャラ名,
-                        コメント = Regex.Replace(oジャンル.コメント,置換文字列,
+                        キャラ名 = o単語.キャラ名,
+                        コメント = Regex.Replace(o単語.コメント,置換文字列,
                             string.Format(@"<span>{0}</span>",oNgword.置き換え)),
-                        頭文字 = oジャンル.頭文字
+                        頭文字 = o単語.頭文字
                     });
                 }
                 項目リスト = 単語リスト;
@@ -958,7 +958,7 @@ namespace SEListMaker {
             }
         }
         private string ワイルド修正(string 格納パス,修正用語 content) {
-            string url;
+            string path;
             string before;
             string after;
             string 移動先;
@@ -969,18 +969,18 @@ namespace SEListMaker {
             if(設定項目["ジャンル分け"] == "あり") {
                 before_genre = ジャンル名(content.修正前);
                 after_genre = ジャンル名(content.修正後);
-                url = string.Format(@"{0}\{1}",格納パス,before_genre);
+                path = string.Format(@"{0}\{1}",格納パス,before_genre);
             }
             else {
                 before_genre = "";
                 after_genre = "";
-                url = string.Format(@"{0}",格納パス);
+                path = string.Format(@"{0}",格納パス);
             }
-            if(Directory.Exists(url)) {
-                foreach(var @file in Directory.EnumerateFiles(url,content.修正前)) {
+            if(Directory.Exists(path)) {
+                foreach(var @file in Directory.EnumerateFiles(path,content.修正前)) {
                     before = content.修正前.Substring(1,content.修正前.IndexOf("*") - 1);
                     after = content.修正後.Substring(1,content.修正後.IndexOf("*") - 1);
-                    url = @file;
+                    path = @file;
                     if(設定項目["ジャンル分け"] == "あり") {
                         移動先 = string.Format(@"{0}\{1}\{2}",格納パス,after_genre,Path.GetFileName(@file).Replace(before,after));
                         Directory.CreateDirectory(string.Format(@"{0}\{1}",格納パス,after_genre));
@@ -990,11 +990,11 @@ namespace SEListMaker {
                     }
                     string 未処理移動先 = string.Format(@"{0}\※未処理\{1}",格納パス,Path.GetFileName(@file).Replace(before,after));
                     if(!File.Exists(移動先)) {
-                        File.Move(url,移動先);
+                        File.Move(path,移動先);
                         move++;
                     }
                     else {
-                        File.Move(url,未処理移動先);
+                        File.Move(path,未処理移動先);
                         重複あり = true;
                     }
                 }
@@ -1183,10 +1183,10 @@ namespace SEListMaker {
             if(単語リスト.Contains(置換) ||
                 単語リスト.Contains(記号A + 単語 + @"[1]" + 記号B)) {
                 置換 = 記号A + 単語 + @"[2]" + 記号B;
-                int ru = 1;
+                int 番号 = 1;
                 while(単語リスト.Contains(置換)) {
-                    ru++;
-                    置換 = 記号A + 単語 + @"[" + ru + @"]" + 記号B;
+                    番号++;
+                    置換 = 記号A + 単語 + @"[" + 番号 + @"]" + 記号B;
                 }
             }
             else if(余り) {
