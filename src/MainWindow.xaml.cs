@@ -282,7 +282,7 @@ namespace SEListMaker {
             foreach(var @file in filelist) {
                 単純置換本処理(格納パス,@file);
             }
-            using(StreamWriter writer = new StreamWriter(Path.Combine(string.Format(@"{0}\ReplaceTag.dic",設定項目["棒読み位置"])),true,Encoding.GetEncoding("UTF-8"))) {
+            using(StreamWriter writer = new StreamWriter(string.Format(@"{0}\ReplaceTag.dic",設定項目["棒読み位置"]),true,Encoding.GetEncoding("UTF-8"))) {
                 foreach(var 項目 in SElist) {
                     writer.WriteLine(項目.優先 + "\t" + 項目.種類 + "\t" + 項目.探索 + "\t" + 項目.置換);
                 }
@@ -308,7 +308,7 @@ namespace SEListMaker {
                     単純置換本処理(格納パス,@file);
                 }
             }
-            using(StreamWriter writer = new StreamWriter(Path.Combine(string.Format(@"{0}\ReplaceTag.dic",設定項目["棒読み位置"])),false,Encoding.GetEncoding("UTF-8"))) {
+            using(StreamWriter writer = new StreamWriter(string.Format(@"{0}\ReplaceTag.dic",設定項目["棒読み位置"]),false,Encoding.GetEncoding("UTF-8"))) {
                 foreach(var 項目 in SElist) {
                     writer.WriteLine(項目.優先 + "\t" + 項目.種類 + "\t" + 項目.探索 + "\t" + 項目.置換);
                 }
@@ -387,7 +387,7 @@ namespace SEListMaker {
                     置換 = 置き換え
                 });
             }
-            using(StreamWriter writer = new StreamWriter(Path.Combine(string.Format(@"{0}\ReplaceTagRegex.dic",設定項目["棒読み位置"])),true,Encoding.GetEncoding("UTF-8"))) {
+            using(StreamWriter writer = new StreamWriter(string.Format(@"{0}\ReplaceTagRegex.dic",設定項目["棒読み位置"]),true,Encoding.GetEncoding("UTF-8"))) {
                 foreach(var 項目 in タグ正規置換) {
                     writer.WriteLine(項目.優先 + "\t" + 項目.探索 + "\t" + 項目.正規表現 + "\t" + 項目.置換);
                 }
@@ -449,7 +449,7 @@ namespace SEListMaker {
                     置換 = 置き換え
                 });
             }
-            using(StreamWriter writer = new StreamWriter(Path.Combine(string.Format(@"{0}\ReplaceTagRegex.dic",設定項目["棒読み位置"])),true,Encoding.GetEncoding("UTF-8"))) {
+            using(StreamWriter writer = new StreamWriter(string.Format(@"{0}\ReplaceTagRegex.dic",設定項目["棒読み位置"]),true,Encoding.GetEncoding("UTF-8"))) {
                 foreach(var 項目 in タグ正規置換) {
                     writer.WriteLine(項目.優先 + "\t" + 項目.探索 + "\t" + 項目.正規表現 + "\t" + 項目.置換);
                 }
@@ -530,8 +530,7 @@ namespace SEListMaker {
             return Ngword;
         }
         private string HTMLコード生成(string 引用) {
-            string code = XDocument.Load(@"Config/HTMLcode.xml").Element("HTMLコード").Element("コード").Element(引用).Value;
-            return code;
+            return XDocument.Load(@"Config/HTMLcode.xml").Element("HTMLコード").Element("コード").Element(引用).Value;
         }
         private string HTMLページ別生成(string 格納パス,List<HTML作成> HTML作成,ページ設定 ページ,string 各ページ,string 各ジャンル) {
             string ジャンルリスト = "";
@@ -632,7 +631,7 @@ namespace SEListMaker {
                 設定 = "*.wav";
             }
             else {
-                path = @格納パス + @"\";
+                path = 格納パス + @"\";
                 設定 = string.Format(@"【{0}】*.wav",ジャンル.ジャンル名);
             }
             IEnumerable<string> filelist = Directory.EnumerateFiles(path,設定);
@@ -974,13 +973,12 @@ namespace SEListMaker {
             else {
                 before_genre = "";
                 after_genre = "";
-                path = string.Format(@"{0}",格納パス);
+                path = 格納パス;
             }
             if(Directory.Exists(path)) {
                 foreach(var @file in Directory.EnumerateFiles(path,content.修正前)) {
                     before = content.修正前.Substring(1,content.修正前.IndexOf("*") - 1);
                     after = content.修正後.Substring(1,content.修正後.IndexOf("*") - 1);
-                    path = @file;
                     if(設定項目["ジャンル分け"] == "あり") {
                         移動先 = string.Format(@"{0}\{1}\{2}",格納パス,after_genre,Path.GetFileName(@file).Replace(before,after));
                         Directory.CreateDirectory(string.Format(@"{0}\{1}",格納パス,after_genre));
@@ -990,11 +988,11 @@ namespace SEListMaker {
                     }
                     string 未処理移動先 = string.Format(@"{0}\※未処理\{1}",格納パス,Path.GetFileName(@file).Replace(before,after));
                     if(!File.Exists(移動先)) {
-                        File.Move(path,移動先);
+                        File.Move(@file,移動先);
                         move++;
                     }
                     else {
-                        File.Move(path,未処理移動先);
+                        File.Move(@file,未処理移動先);
                         重複あり = true;
                     }
                 }
@@ -1093,9 +1091,7 @@ namespace SEListMaker {
         /// ファイル名生成
         /// </summary>
         private void ファイル名生成(object sender,RoutedEventArgs e) {
-            DateTime now;
-            now = DateTime.Now;
-            string 日付 = now.ToString("yyyyMMdd");
+            string 日付 = DateTime.Now.ToString("yyyyMMdd");
             ファイル名_txtbox.Text = "SEファイル名修正_" + 日付;
         }
 
