@@ -148,24 +148,24 @@ namespace SEListMaker
             if (File.Exists("Config/HTML.xml"))
             {
                 XDocument xdoc = XDocument.Load("Config/HTML.xml");
-                foreach (XElement jenrexmlline in xdoc.Elements("HTML作成").Nodes())
+                foreach (XElement genrexmlline in xdoc.Elements("HTML作成").Nodes())
                 {
-                    if (ジャンル名一覧.Contains(jenrexmlline.Element("ジャンル名").Value))
+                    if (ジャンル名一覧.Contains(genrexmlline.Element("ジャンル名").Value))
                     {
 
                         HTML作成.Add(new HTML作成
                         {
-                            ジャンル名 = jenrexmlline.Element("ジャンル名").Value,
-                            英名 = jenrexmlline.Element("英名").Value,
-                            順序 = jenrexmlline.Element("順序").Value,
-                            ページ = jenrexmlline.Element("ページ").Value,
-                            列数 = jenrexmlline.Element("列数").Value,
-                            キャラ名 = Convert.ToBoolean(jenrexmlline.Element("キャラ名").Value),
-                            テキストA = jenrexmlline.Element("テキストA").Value,
-                            テキストB = jenrexmlline.Element("テキストB").Value,
-                            テキストC = jenrexmlline.Element("テキストC").Value,
+                            ジャンル名 = genrexmlline.Element("ジャンル名").Value,
+                            英名 = genrexmlline.Element("英名").Value,
+                            順序 = genrexmlline.Element("順序").Value,
+                            ページ = genrexmlline.Element("ページ").Value,
+                            列数 = genrexmlline.Element("列数").Value,
+                            キャラ名 = Convert.ToBoolean(genrexmlline.Element("キャラ名").Value),
+                            テキストA = genrexmlline.Element("テキストA").Value,
+                            テキストB = genrexmlline.Element("テキストB").Value,
+                            テキストC = genrexmlline.Element("テキストC").Value,
                         });
-                        ジャンル名一覧.Remove(jenrexmlline.Element("ジャンル名").Value);
+                        ジャンル名一覧.Remove(genrexmlline.Element("ジャンル名").Value);
                     }
                 }
             }
@@ -211,10 +211,10 @@ namespace SEListMaker
             if (File.Exists("Config/HTMLcode.xml"))
             {
                 XDocument xdoc = XDocument.Load("Config/HTMLcode.xml");
-                XElement 各abcElement = xdoc.Element("HTMLコード").Element("コード");
-                HTMLTopページ_txtbox.Text = 各abcElement.Element("Topページ").Value;
-                HTML各ページ_txtbox.Text = 各abcElement.Element("各ページ").Value;
-                HTML各ジャンル_txtbox.Text = 各abcElement.Element("各ジャンル").Value;
+                XElement コードElement = xdoc.Element("HTMLコード").Element("コード");
+                HTMLTopページ_txtbox.Text = コードElement.Element("Topページ").Value;
+                HTML各ページ_txtbox.Text = コードElement.Element("各ページ").Value;
+                HTML各ジャンル_txtbox.Text = コードElement.Element("各ジャンル").Value;
             }
         }
         #endregion
@@ -307,18 +307,18 @@ namespace SEListMaker
         private bool 設定確認()
         {
             bool エラー判定 = false;
-            SolidColorBrush 通常にブラシ = new SolidColorBrush(Colors.White);
+            SolidColorBrush 通常時ブラシ = new SolidColorBrush(Colors.White);
             SolidColorBrush エラー時ブラシ = new SolidColorBrush(Colors.LightPink);
 
             if (棒読みSOUNDフォルダ直下.IsChecked == true)
             {
-                音声ファイル位置.Background = 通常にブラシ;
+                音声ファイル位置.Background = 通常時ブラシ;
                 ファイルパスエラー.Visibility = Visibility.Hidden;
-                SE格納フォルダパス_txtbox.Background = 通常にブラシ;
+                SE格納フォルダパス_txtbox.Background = 通常時ブラシ;
             }
             else if (任意の場所.IsChecked == true)
             {
-                音声ファイル位置.Background = 通常にブラシ;
+                音声ファイル位置.Background = 通常時ブラシ;
             }
             else
             {
@@ -335,7 +335,7 @@ namespace SEListMaker
                 if (Directory.Exists(SE格納フォルダパス_txtbox.Text))
                 {
                     ファイルパスエラー.Visibility = Visibility.Hidden;
-                    SE格納フォルダパス_txtbox.Background = 通常にブラシ;
+                    SE格納フォルダパス_txtbox.Background = 通常時ブラシ;
                 }
                 else
                 {
@@ -353,7 +353,7 @@ namespace SEListMaker
             if (Directory.Exists(棒読みちゃんパス_txtbox.Text))
             {
                 棒読みパスエラー.Visibility = Visibility.Hidden;
-                棒読みちゃんパス_txtbox.Background = 通常にブラシ;
+                棒読みちゃんパス_txtbox.Background = 通常時ブラシ;
             }
             else
             {
@@ -364,7 +364,7 @@ namespace SEListMaker
 
             if (応答用必要.IsChecked == true || 応答用不要.IsChecked == true)
             {
-                応答.Background = 通常にブラシ;
+                応答.Background = 通常時ブラシ;
             }
             else
             {
@@ -374,7 +374,7 @@ namespace SEListMaker
 
             if (声色変更必要.IsChecked == true || 声色変更不要.IsChecked == true)
             {
-                声色.Background = 通常にブラシ;
+                声色.Background = 通常時ブラシ;
             }
             else
             {
