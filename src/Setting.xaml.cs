@@ -228,7 +228,6 @@ namespace SEListMaker
             SE格納フォルダパス_lbl.IsEnabled = false;
             SE格納フォルダパス_txtbox.IsEnabled = false;
             SE格納フォルダパス_btn.IsEnabled = false;
-            SE格納フォルダパス_btn.IsEnabled = false;
             ジャンル別フォルダ分け済み.IsEnabled = false;
         }
 
@@ -236,7 +235,6 @@ namespace SEListMaker
         {
             SE格納フォルダパス_lbl.IsEnabled = true;
             SE格納フォルダパス_txtbox.IsEnabled = true;
-            SE格納フォルダパス_btn.IsEnabled = true;
             SE格納フォルダパス_btn.IsEnabled = true;
             ジャンル別フォルダ分け済み.IsEnabled = true;
         }
