@@ -624,17 +624,17 @@ namespace SEListMaker {
             List<単語リスト> 単語リスト = new List<単語リスト>();
             List<string> 生成結果 = new List<string>();
             string path;
-            string 設定;
+            string 検索パターン;
             string ジャンル生成;
             if(設定項目["ジャンル分け"] == "あり") {
                 path = string.Format(@"{0}\{1}\",格納パス,ジャンル.ジャンル名);
-                設定 = "*.wav";
+                検索パターン = "*.wav";
             }
             else {
                 path = 格納パス + @"\";
-                設定 = string.Format(@"【{0}】*.wav",ジャンル.ジャンル名);
+                検索パターン = string.Format(@"【{0}】*.wav",ジャンル.ジャンル名);
             }
-            IEnumerable<string> filelist = Directory.EnumerateFiles(path,設定);
+            IEnumerable<string> filelist = Directory.EnumerateFiles(path,検索パターン);
             string ジャンプ = "";
             foreach(string @file in filelist) {
                 string name = 項目抜き出し(@file,"キャラ名");
