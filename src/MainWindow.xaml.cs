@@ -917,8 +917,7 @@ namespace SEListMaker {
                 });
             }
             ファイル名修正_dg.ItemsSource = items;
-            ファイル名_txtbox.Text = Path.GetFileName(path).
-                    Substring(0,Path.GetFileName(path).IndexOf(".xml"));
+            ファイル名_txtbox.Text = Path.GetFileNameWithoutExtension(path);
         }
         /// <summary>
         /// 修正実行
